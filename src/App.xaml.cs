@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace PurpleMemoryCleaner
+{
+    public partial class App : Application
+    {
+    }
+}
