@@ -96,6 +96,7 @@ namespace PurpleMemoryCleaner.Audio
             int durationMs = 380;
             int numSamples = (int)(SampleRate * (durationMs / 1000.0));
             var samples = new float[numSamples];
+            float phase = 0f;
 
             for (int i = 0; i < numSamples; i++)
             {
@@ -113,7 +114,9 @@ namespace PurpleMemoryCleaner.Audio
                 float env = MathF.Sin(progress * MathF.PI);
 
                 // Combine fundamental with a resonant harmonic at 2x frequency for crystalline shine
-                float wave = 0.7f * MathF.Sin(2f * MathF.PI * freq * t) + 0.3f * MathF.Sin(4f * MathF.PI * freq * t);
+                float wave = 0.7f * MathF.Sin(phase) + 0.3f * MathF.Sin(2f * phase);
+                // The phase integrates the changing frequency, so the heard pitch follows freq.
+                phase += 2f * MathF.PI * freq / SampleRate;
                 // The partials peak at 0.7 + 0.3 = 1.0, so the 0.75 factor keeps the output within
                 // range.
                 samples[i] = wave * env * 0.75f;
@@ -177,10 +180,10 @@ namespace PurpleMemoryCleaner.Audio
             int durationMs = 95;
             int numSamples = (int)(SampleRate * (durationMs / 1000.0));
             var samples = new float[numSamples];
+            float phase = 0f;
 
             for (int i = 0; i < numSamples; i++)
             {
-                float t = (float)i / SampleRate;
                 float progress = (float)i / numSamples;
 
                 // Glitch falling frequency from 1350Hz to 260Hz
@@ -189,7 +192,8 @@ namespace PurpleMemoryCleaner.Audio
                 // Linear fade out
                 float volume = 1f - progress;
 
-                samples[i] = MathF.Sin(2f * MathF.PI * freq * t) * volume * 0.6f;
+                samples[i] = MathF.Sin(phase) * volume * 0.6f;
+                phase += 2f * MathF.PI * freq / SampleRate;
             }
 
             PlayBufferAsync(CreateWav(samples));
