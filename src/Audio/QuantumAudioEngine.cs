@@ -26,11 +26,10 @@ namespace PurpleMemoryCleaner.Audio
         private static byte[] CreateWav(float[] samples)
         {
             int numSamples = samples.Length;
-            // Despite the name, this is the data chunk size in bytes: two bytes per 16-bit mono
-            // sample.
-            int byteRate = numSamples * 2;
+            // The data chunk size in bytes: two bytes per 16-bit mono sample.
+            int dataSize = numSamples * 2;
 
-            using var ms = new MemoryStream(44 + byteRate);
+            using var ms = new MemoryStream(44 + dataSize);
             using var writer = new BinaryWriter(ms);
 
             // Char arrays go through BinaryWriter's default UTF-8 encoding, so these ASCII tags
@@ -38,7 +37,7 @@ namespace PurpleMemoryCleaner.Audio
             writer.Write(new[] { 'R', 'I', 'F', 'F' });
             // The RIFF size counts everything after its first 8 bytes: the 36 remaining header
             // bytes plus the sample data.
-            writer.Write(36 + byteRate);
+            writer.Write(36 + dataSize);
             writer.Write(new[] { 'W', 'A', 'V', 'E' });
             writer.Write(new[] { 'f', 'm', 't', ' ' });
             writer.Write((int)16);
@@ -51,7 +50,7 @@ namespace PurpleMemoryCleaner.Audio
             writer.Write((short)16);
 
             writer.Write(new[] { 'd', 'a', 't', 'a' });
-            writer.Write(byteRate);
+            writer.Write(dataSize);
 
             for (int i = 0; i < numSamples; i++)
             {
