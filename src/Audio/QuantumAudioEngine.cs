@@ -40,12 +40,12 @@ namespace PurpleMemoryCleaner.Audio
             writer.Write(36 + dataSize);
             writer.Write(new[] { 'W', 'A', 'V', 'E' });
             writer.Write(new[] { 'f', 'm', 't', ' ' });
-            writer.Write((int)16);
+            writer.Write(16);
             writer.Write((short)1); // PCM
             writer.Write((short)1); // Mono
-            writer.Write((int)SampleRate);
+            writer.Write(SampleRate);
             // Byte rate is sample rate times block align: 44100 × 2 = 88200.
-            writer.Write((int)(SampleRate * 2));
+            writer.Write(SampleRate * 2);
             writer.Write((short)2);
             writer.Write((short)16);
 
