@@ -1,5 +1,3 @@
-using System.Windows;
-
 namespace PurpleMemoryCleaner.Simulation
 {
     /// <summary>
